@@ -1,0 +1,7 @@
+using System.Windows;
+
+namespace WarriorsLauncher;
+
+public partial class App : Application
+{
+}

@@ -1,0 +1,9 @@
+namespace WarriorsLauncher.Models;
+
+public enum GpuKind
+{
+    Unknown,
+    Software,
+    Integrated,
+    Discrete,
+}
