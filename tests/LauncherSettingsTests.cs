@@ -8,13 +8,14 @@ namespace WarriorsLauncher.Tests;
 /// <summary>The start, Save and the language, through the services in the window's order.</summary>
 public sealed class LauncherSettingsTests : IDisposable
 {
+    private static readonly string LauncherJson = Path.Combine(AppContext.BaseDirectory, "launcher.json");
     private readonly TempProject _project = new();
 
-    public LauncherSettingsTests() => File.Delete(LauncherSettings.FilePath);
+    public LauncherSettingsTests() => File.Delete(LauncherJson);
 
     public void Dispose()
     {
-        File.Delete(LauncherSettings.FilePath);
+        File.Delete(LauncherJson);
         _project.Dispose();
     }
 
@@ -39,7 +40,7 @@ public sealed class LauncherSettingsTests : IDisposable
     public void LoadGivesDefaultsForAMissingOrUnreadableFile()
     {
         Assert.Equal("", LauncherSettings.Load().GraphicsPreset);
-        File.WriteAllText(LauncherSettings.FilePath, "{ not json");
+        File.WriteAllText(LauncherJson, "{ not json");
         var settings = LauncherSettings.Load();
         Assert.Equal(60u, settings.FpsCap);
         Assert.Equal(1u, settings.UserLanguage);

@@ -71,7 +71,7 @@ public sealed class LauncherSettings
         _ => 0u,
     };
 
-    public static string FilePath => Path.Combine(AppContext.BaseDirectory, "launcher.json");
+    private static string FilePath => Path.Combine(AppContext.BaseDirectory, "launcher.json");
 
     /// <summary>A missing or unreadable file gives the defaults.</summary>
     public static LauncherSettings Load()
