@@ -48,13 +48,16 @@ public sealed class GraphicsPresetsTests
     [Fact]
     public void TiersFollowKindAndMemory()
     {
-        static GpuDetectionResult One(GpuKind kind, ulong vram)
-            => GpuDetect.Detect(new[] { new GpuAdapterInfo { Name = "x", Kind = kind, DedicatedVramBytes = vram } });
+        static (string, GraphicsPresetKind) One(GpuKind kind, ulong vram)
+        {
+            var gpu = GpuDetect.Detect(new[] { new GpuAdapterInfo { Name = "x", Kind = kind, DedicatedVramBytes = vram } });
+            return (gpu.TierKey, gpu.Recommended);
+        }
 
-        Assert.Equal(("low", GraphicsPresetKind.Performance), (One(GpuKind.Integrated, 16 * GiB).TierKey, One(GpuKind.Integrated, 16 * GiB).Recommended));
-        Assert.Equal("low", One(GpuKind.Discrete, 4 * GiB - 1).TierKey);
-        Assert.Equal("mid", One(GpuKind.Unknown, 4 * GiB).TierKey);
-        Assert.Equal(("high", GraphicsPresetKind.Quality), (One(GpuKind.Discrete, 8 * GiB).TierKey, One(GpuKind.Discrete, 8 * GiB).Recommended));
+        Assert.Equal(("low", GraphicsPresetKind.Performance), One(GpuKind.Integrated, 16 * GiB));
+        Assert.Equal(("low", GraphicsPresetKind.Performance), One(GpuKind.Discrete, 4 * GiB - 1));
+        Assert.Equal(("mid", GraphicsPresetKind.Balanced), One(GpuKind.Unknown, 4 * GiB));
+        Assert.Equal(("high", GraphicsPresetKind.Quality), One(GpuKind.Discrete, 8 * GiB));
     }
 
     [Fact]
