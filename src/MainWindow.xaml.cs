@@ -1096,9 +1096,16 @@ public partial class MainWindow : Window
 
     private void Save_Click(object sender, RoutedEventArgs e)
     {
-        PersistAndApply();
-        var t = LauncherText.ForLanguageId(_settings.UserLanguage);
-        TxtPlayMsg.Text = t.MsgSaved;
+        try
+        {
+            PersistAndApply();
+            var t = LauncherText.ForLanguageId(_settings.UserLanguage);
+            TxtPlayMsg.Text = t.MsgSaved;
+        }
+        catch (Exception ex)
+        {
+            TxtPlayMsg.Text = ex.Message;
+        }
         RefreshStatus();
     }
 

@@ -60,6 +60,8 @@ public static class FontVault
                 {
                     LoadedOk = false;
                     Status = ex.GetType().Name + ": " + ex.Message;
+                    // A file written before the failure is not used by the fallback, so it goes now.
+                    TryDeleteTemp();
                     // Comma-separated list: WPF uses the first family that is installed.
                     _family = new FontFamily("Bahnschrift Condensed, Segoe UI");
                 }

@@ -82,9 +82,9 @@ public static class LanguageCatalog
         }
 
         // The region fallback applies only when no group named a known language.
-        if (found.Count == 0 && (name.Contains("Europe", StringComparison.OrdinalIgnoreCase)
-                                 || name.Contains("PAL", StringComparison.OrdinalIgnoreCase)
-                                 || name.Contains("EUR", StringComparison.OrdinalIgnoreCase)))
+        // The region names count only as whole words, so "Palace" or "Eureka" is no region.
+        if (found.Count == 0 && System.Text.RegularExpressions.Regex.IsMatch(name,
+                @"(?<![A-Za-z])(Europe|PAL|EUR)(?![A-Za-z])", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
             return All;
 
         return found.Count > 0 ? found : All.Take(1).ToList(); // worst case: English only
