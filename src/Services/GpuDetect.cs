@@ -22,6 +22,7 @@ public static class GpuDetect
     public static GpuDetectionResult Detect()
     {
         var adapters = new List<GpuAdapterInfo>();
+        using var displayClass = Registry.LocalMachine.OpenSubKey(DisplayClassKey);
         using var searcher = new ManagementObjectSearcher("SELECT Name, PNPDeviceID, AdapterRAM FROM Win32_VideoController");
         foreach (ManagementBaseObject mo in searcher.Get())
         {
@@ -30,7 +31,7 @@ public static class GpuDetect
             uint vendor = HexAfter(pnp, "VEN_");
             // AdapterRAM is a 32-bit value, so it stops at 4 GiB; the driver's registry entry
             // holds the full size.
-            ulong vram = RegistryVram(name) ?? Convert.ToUInt64(mo["AdapterRAM"] ?? 0u, CultureInfo.InvariantCulture);
+            ulong vram = RegistryVram(displayClass, name) ?? Convert.ToUInt64(mo["AdapterRAM"] ?? 0u, CultureInfo.InvariantCulture);
             adapters.Add(new GpuAdapterInfo
             {
                 Name = name,
@@ -90,9 +91,8 @@ public static class GpuDetect
     }
 
     /// <summary>HardwareInformation.qwMemorySize of the display adapter entry whose DriverDesc is the name.</summary>
-    private static ulong? RegistryVram(string name)
+    private static ulong? RegistryVram(RegistryKey? cls, string name)
     {
-        using var cls = Registry.LocalMachine.OpenSubKey(DisplayClassKey);
         if (cls is null)
             return null;
         foreach (string sub in cls.GetSubKeyNames())
