@@ -1,4 +1,6 @@
+using System.Globalization;
 using System.IO;
+using System.Text.RegularExpressions;
 
 namespace WarriorsLauncher.Services;
 
@@ -68,8 +70,7 @@ public static class LanguageCatalog
 
         // Each parenthesized group is checked; for "Game (Europe) (En,Fr,De)" the first group is
         // skipped and the second yields English, French, German.
-        foreach (System.Text.RegularExpressions.Match m in
-                 System.Text.RegularExpressions.Regex.Matches(name, @"\(([^)]+)\)"))
+        foreach (Match m in Regex.Matches(name, @"\(([^)]+)\)"))
         {
             var inner = m.Groups[1].Value;
             // Only groups that hold a comma or a single known token are language lists.
@@ -83,8 +84,8 @@ public static class LanguageCatalog
 
         // The region fallback applies only when no group named a known language.
         // The region names count only as whole words, so "Palace" or "Eureka" is no region.
-        if (found.Count == 0 && System.Text.RegularExpressions.Regex.IsMatch(name,
-                @"(?<![A-Za-z])(Europe|PAL|EUR)(?![A-Za-z])", System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+        if (found.Count == 0 && Regex.IsMatch(name,
+                @"(?<![A-Za-z])(Europe|PAL|EUR)(?![A-Za-z])", RegexOptions.IgnoreCase))
             return All;
 
         return found.Count > 0 ? found : All.Take(1).ToList(); // worst case: English only
@@ -100,7 +101,7 @@ public static class LanguageCatalog
     public static uint PreferForOs(IReadOnlyList<DetectedLanguage> available)
     {
         // A regional culture such as de-AT gives "de", which matches Code regardless of case.
-        var culture = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+        var culture = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
         var byOs = available.FirstOrDefault(l => string.Equals(l.Code, culture, StringComparison.OrdinalIgnoreCase));
         if (byOs is not null) return byOs.Id;
         // The list must be non-empty; DetectFromIsoName never returns an empty one. ID 1 is
