@@ -1,4 +1,3 @@
-using System.Management;
 using WarriorsLauncher.Models;
 
 namespace WarriorsLauncher.Services;
