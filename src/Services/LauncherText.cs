@@ -676,7 +676,9 @@ public static class LauncherText
         // A fresh English bundle is built on every call, so each partial bundle gets its own copy.
         // This runs only three times, while ByCode is being initialized.
         var en = En();
-        Bundle r = new()
+        // The result is a new object. The partial bundle passed in is only read and is then
+        // discarded.
+        return new Bundle
         {
             WindowTitle = Nz(partial.WindowTitle, en.WindowTitle),
             NavHome = Nz(partial.NavHome, en.NavHome),
@@ -798,9 +800,6 @@ public static class LauncherText
             AboutLegal = Nz(partial.AboutLegal, en.AboutLegal),
             AboutLegalBody = Nz(partial.AboutLegalBody, en.AboutLegalBody),
         };
-        // The result is a new object. The partial bundle passed in is only read and is then
-        // discarded.
-        return r;
     }
 
     /// <summary>
