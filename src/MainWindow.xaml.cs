@@ -899,7 +899,7 @@ public partial class MainWindow : Window
         TxtAssets.Text = _settings.AssetsRoot;
         StatusInstall.Text = GameProcess.DescribeInstall(_settings);
         var t = LauncherText.ForLanguageId(_settings.UserLanguage);
-        var lang = LanguageCatalog.All.FirstOrDefault(l => l.Id == _settings.UserLanguage);
+        var lang = LanguageCatalog.ById(_settings.UserLanguage);
         // An id missing from the catalog is shown as the raw number.
         StatusLang.Text = lang is null
             ? $"{t.StatusLanguage} id {_settings.UserLanguage}"
